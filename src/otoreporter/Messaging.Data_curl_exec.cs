@@ -38,6 +38,89 @@ namespace Messaging.Data
 			context.DeclareFunction(prosesMysqlErrorRoutine, "proses_mysql_error");
 			context.DeclareType(cFunction.TypeDesc, "cFunction");
 		}
+		/// <summary>The tables whose unsent rows are reported, each with the key columns of its wr_c_ table.</summary>
+		static readonly string[][] reportedTables = new string[][] {
+			new string[] { "level", "kode" }, new string[] { "operator", "kode" }, new string[] { "parameter", "grup", "nama" },
+			new string[] { "pengirim", "pengirim", "tipe_pengirim" }, new string[] { "produk", "kode" }, new string[] { "produk_level", "kode_level", "kode_produk" },
+			new string[] { "reseller", "kode" }, new string[] { "hlr", "kode" }, new string[] { "tiket_deposit", "kode" }, new string[] { "penukaran_poin", "kode" },
+			new string[] { "mutasi_poin", "kode_reseller", "waktu" }, new string[] { "auto_respon", "kode" }, new string[] { "markup_produk", "kode_reseller", "kode_produk" } };
+
+		static string Setting(PHP.Core.ScriptContext _ctx, string name)
+		{
+			return PHP.Core.Convert.ObjectToString(_ctx.GetConstantValue(name, null));
+		}
+
+		/// <summary>
+		/// The main body of otoreporter.php: one report pass over the unsent rows of the reported tables.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public static object @i(PHP.Core.ScriptContext _ctx)
+		{
+			object settings = PHP.Library.PhpIni.ParseFile(System.IO.Path.Combine(_ctx.WorkingDirectory, "otoreporter.ini"));
+			PHP.Core.IPhpEnumerable enumerable = settings as PHP.Core.IPhpEnumerable;
+			if (enumerable == null)
+				PhpException.InvalidForeachArgument();
+			else
+			{
+				System.Collections.IDictionaryEnumerator enumerator = enumerable.GetForeachEnumerator(true, false, null);
+				while (enumerator.MoveNext())
+					_ctx.DefineConstant(PHP.Core.Convert.ObjectToString(enumerator.Key), enumerator.Value);
+			}
+			object conn = PHP.Library.Data.MsSql.Connect(Setting(_ctx, "SQL_SERVER"), Setting(_ctx, "SQL_USER"), Setting(_ctx, "SQL_PASSWORD"));
+			if (!PHP.Core.Convert.ObjectToBoolean(conn))
+			{
+				keluar(_ctx, PHP.Core.Operators.Concat("SQL Server: ", PHP.Library.Data.MsSql.GetLastMessage(), "\n"));
+				return null;
+			}
+			if (!PHP.Core.Convert.ObjectToBoolean(PHP.Library.Data.MySql.Connect(Setting(_ctx, "MYSQL_SERVER"), Setting(_ctx, "MYSQL_USER"), Setting(_ctx, "MYSQL_PASSWORD"))) || !PHP.Library.Data.MySql.SelectDb(Setting(_ctx, "MYSQL_DATABASE")))
+			{
+				keluar(_ctx, PHP.Core.Operators.Concat("MySQL: ", PHP.Library.Data.MySql.LastErrorMessage(), "\n"));
+				return null;
+			}
+			cFunction f = new cFunction(_ctx, true);
+			object sent = 0;
+			foreach (string[] keys in reportedTables)
+			{
+				object table = keys[0];
+				object result = PHP.Library.Data.MsSql.Query(PHP.Core.Operators.Concat("SELECT * FROM [", _ctx.GetConstantValue("SQL_DATABASE", null), "].[dbo].[", table, "] WHERE [wrkirim] IS NULL"), conn as PhpResource);
+				object row;
+				while (PHP.Core.Convert.ObjectToBoolean(row = PHP.Library.Data.MsSql.FetchAssoc(result as PhpResource)))
+				{
+					row = StringCallSites.StripSlashesCall.Target(StringCallSites.StripSlashesCall, f, _ctx, row);
+					object data = PHP.Core.PhpVariable.Copy(row, PHP.Core.CopyReason.Assigned);
+					PHP.Core.Operators.SetItem(table, "tabel", ref data);
+					object reply = f.curl_post(_ctx, _ctx.GetConstantValue("URL", null), data);
+					if (PHP.Library.PhpStrings.Stripos(PHP.Core.Convert.ObjectToString(reply), "cURL Error") == 0)
+					{
+						keluar(_ctx, reply);
+						return null;
+					}
+					object where = "";
+					object record = new PHP.Core.PhpArray();
+					for (int k = 1; k < keys.Length; k++)
+					{
+						object value = StringCallSites.MsSqlEscapeCall.Target(StringCallSites.MsSqlEscapeCall, f, _ctx, ((PHP.Core.PhpArray)row)[keys[k]]);
+						if (k > 1) where = PHP.Core.Operators.Append(where, " AND ");
+						where = PHP.Core.Operators.Append(where, PHP.Core.Operators.Concat(keys[k], "='", value, "'"));
+						PHP.Core.Operators.SetItem(value, keys[k], ref record);
+					}
+					PHP.Core.Operators.SetItem(PHP.Library.PhpDateTime.Time(), "val", ref record);
+					PHP.Core.Operators.SetItem(1, "status", ref record);
+					object wrTable = PHP.Core.Operators.Concat("wr_c_", table);
+					if (PHP.Core.Convert.ObjectToBoolean(f.get_data_single(_ctx, wrTable, where, Arg.Default, Arg.Default)))
+						f.update_db(_ctx, wrTable, record, where);
+					else
+						f.insert_db(_ctx, wrTable, record);
+					if (!PHP.Core.PhpVariable.IsEmpty(PHP.Library.Data.MySql.LastErrorMessage()))
+						proses_mysql_error(_ctx, PHP.Library.Data.MySql.LastErrorMessage(), wrTable, conn);
+					f.selesaidiproses(_ctx, conn, table, where);
+					PHP.Core.ScriptContext.Echo(PHP.Core.Operators.Concat(table, ": ", where, "\n"), _ctx);
+					sent = PHP.Core.Operators.Increment(sent);
+				}
+			}
+			keluar(_ctx, PHP.Core.Operators.Concat("Selesai: ", sent, " data terkirim.\n"));
+			return null;
+		}
 		[global::System.Runtime.CompilerServices.SpecialName]
 		public static object keluar(object instance, PHP.Core.PhpStack stack)
 		{

@@ -20,5 +20,6 @@ public static void Run(string[]/*!!*/ args)
 		System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location));
 }
 #endregion
+static void Main(string[] args) { Run(args); }
 #endregion
 }
