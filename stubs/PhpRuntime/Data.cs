@@ -21,7 +21,7 @@ namespace PHP.Library.Data
 		/// <summary>mysql_connect()/mssql_connect(): the link, or false with the error in <paramref name="error"/>.</summary>
 		internal static object Connect(string server, string user, string password, string sqlMode, out string error)
 		{
-			MySqlConnectionStringBuilder settings = new MySqlConnectionStringBuilder { Server = server, UserID = user, Password = password };
+			MySqlConnectionStringBuilder settings = new MySqlConnectionStringBuilder { Server = server, UserID = user, Password = password, TreatTinyAsBoolean = false };
 			DbLink link = new DbLink { Connection = new MySqlConnection(settings.ConnectionString) };
 			error = "";
 			try

@@ -127,7 +127,8 @@ namespace Messaging.Data.Tests
 		public void GetDataSingleGivesTheFirstRowOrFalse()
 		{
 			Exec("INSERT INTO " + MySqlDatabase + ".wr_c_level VALUES ('L1', 1, 0), ('L2', 2, 0)");
-			Assert.Equal("L2", ((PhpArray)Call(cFunction.get_data_single, "wr_c_level", "", "val DESC"))["kode"]);
+			PhpArray row = (PhpArray)Call(cFunction.get_data_single, "wr_c_level", "", "val DESC");
+			Assert.Equal("L2 0", row["kode"] + " " + row["status"]);
 			Assert.Equal(false, f.get_data_single(ctx, "wr_c_level", "kode='L9'", Arg.Default, Arg.Default));
 			Assert.Equal(false, f.get_data_single(ctx, "wr_nope", "", Arg.Default, Arg.Default));
 			Assert.Contains("SELECT * FROM wr_nope WHERE 1  LIMIT 1 --> Table 'otoreporter_test.wr_nope' doesn't exist", Output);
