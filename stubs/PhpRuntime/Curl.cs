@@ -66,10 +66,14 @@ namespace PHP.Library.Curl
 				while (e.MoveNext())
 				{
 					string[] header = Convert.ObjectToString(e.Value).Split(new[] { ':' }, 2);
-					// "Name:" with no value removes that header, as in curl.
-					if (header.Length == 2 && header[1].Trim() != "" && !request.Headers.TryAddWithoutValidation(header[0], header[1].Trim()) && request.Content != null)
-						request.Content.Headers.TryAddWithoutValidation(header[0], header[1].Trim());
-					else if (header[0].Trim().Equals("Expect", StringComparison.OrdinalIgnoreCase)) request.Headers.ExpectContinue = false;
+					string name = header[0].Trim(), value = header.Length == 2 ? header[1].Trim() : "";
+					if (value != "")
+					{
+						if (!request.Headers.TryAddWithoutValidation(name, value) && request.Content != null)
+							request.Content.Headers.TryAddWithoutValidation(name, value);
+					}
+					else if (name.Equals("Expect", StringComparison.OrdinalIgnoreCase))
+						request.Headers.ExpectContinue = false; // "Expect:" with no value: no 100-continue, as in curl.
 				}
 			}
 			if (h[CurlOption.CURLOPT_USERAGENT] != null) request.Headers.TryAddWithoutValidation("User-Agent", Convert.ObjectToString(h[CurlOption.CURLOPT_USERAGENT]));
