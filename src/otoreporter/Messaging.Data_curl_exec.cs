@@ -111,8 +111,9 @@ namespace Messaging.Data
 						f.update_db(_ctx, wrTable, record, where);
 					else
 						f.insert_db(_ctx, wrTable, record);
-					if (!PHP.Core.PhpVariable.IsEmpty(PHP.Library.Data.MySql.LastErrorMessage()))
-						proses_mysql_error(_ctx, PHP.Library.Data.MySql.LastErrorMessage(), wrTable, conn);
+					object error = PHP.Library.Data.MySql.LastErrorMessage();
+					if (!PHP.Core.PhpVariable.IsEmpty(error))
+						proses_mysql_error(_ctx, error, wrTable, conn);
 					f.selesaidiproses(_ctx, conn, table, where);
 					PHP.Core.ScriptContext.Echo(PHP.Core.Operators.Concat(table, ": ", where, "\n"), _ctx);
 					sent = PHP.Core.Operators.Increment(sent);

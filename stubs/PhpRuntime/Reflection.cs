@@ -49,19 +49,11 @@ namespace PHP.Core.Reflection
 		}
 
 		public RoutineDelegate ArglessStub { get; private set; }
-
-		public PurePhpFunction Function { get; internal set; }
 	}
 
 	public sealed class PurePhpFunction
 	{
-		public PurePhpFunction(PhpRoutineDesc routine, string name, MethodInfo argfull)
-		{
-			Name = name;
-			routine.Function = this;
-		}
-
-		public string Name { get; private set; }
+		public PurePhpFunction(PhpRoutineDesc routine, string name, MethodInfo argfull) { }
 	}
 }
 
