@@ -86,8 +86,7 @@ namespace Messaging.Data
 				object row;
 				while (PHP.Core.Convert.ObjectToBoolean(row = PHP.Library.Data.MsSql.FetchAssoc(result as PhpResource)))
 				{
-					row = StringCallSites.StripSlashesCall.Target(StringCallSites.StripSlashesCall, f, _ctx, row);
-					object data = PHP.Core.PhpVariable.Copy(row, PHP.Core.CopyReason.Assigned);
+					object data = StringCallSites.StripSlashesCall.Target(StringCallSites.StripSlashesCall, f, _ctx, row);
 					PHP.Core.Operators.SetItem(table, "tabel", ref data);
 					object reply = f.curl_post(_ctx, _ctx.GetConstantValue("URL", null), data);
 					if (PHP.Library.PhpStrings.Stripos(PHP.Core.Convert.ObjectToString(reply), "cURL Error") == 0)
@@ -95,20 +94,21 @@ namespace Messaging.Data
 						keluar(_ctx, reply);
 						return null;
 					}
-					object where = "";
+					object where = "", myWhere = "";
 					object record = new PHP.Core.PhpArray();
 					for (int k = 1; k < keys.Length; k++)
 					{
-						object value = StringCallSites.MsSqlEscapeCall.Target(StringCallSites.MsSqlEscapeCall, f, _ctx, ((PHP.Core.PhpArray)row)[keys[k]]);
-						if (k > 1) where = PHP.Core.Operators.Append(where, " AND ");
-						where = PHP.Core.Operators.Append(where, PHP.Core.Operators.Concat(keys[k], "='", value, "'"));
+						object value = ((PHP.Core.PhpArray)row)[keys[k]];
+						if (k > 1) { where = PHP.Core.Operators.Append(where, " AND "); myWhere = PHP.Core.Operators.Append(myWhere, " AND "); }
+						where = PHP.Core.Operators.Append(where, PHP.Core.Operators.Concat(keys[k], "='", StringCallSites.MsSqlEscapeCall.Target(StringCallSites.MsSqlEscapeCall, f, _ctx, value), "'"));
+						myWhere = PHP.Core.Operators.Append(myWhere, PHP.Core.Operators.Concat(keys[k], "='", PHP.Library.Data.MySql.EscapeString(PHP.Core.Convert.ObjectToString(value)), "'"));
 						PHP.Core.Operators.SetItem(value, keys[k], ref record);
 					}
 					PHP.Core.Operators.SetItem(PHP.Library.PhpDateTime.Time(), "val", ref record);
 					PHP.Core.Operators.SetItem(1, "status", ref record);
 					object wrTable = PHP.Core.Operators.Concat("wr_c_", table);
-					if (PHP.Core.Convert.ObjectToBoolean(f.get_data_single(_ctx, wrTable, where, Arg.Default, Arg.Default)))
-						f.update_db(_ctx, wrTable, record, where);
+					if (PHP.Core.Convert.ObjectToBoolean(f.get_data_single(_ctx, wrTable, myWhere, Arg.Default, Arg.Default)))
+						f.update_db(_ctx, wrTable, record, myWhere);
 					else
 						f.insert_db(_ctx, wrTable, record);
 					object error = PHP.Library.Data.MySql.LastErrorMessage();

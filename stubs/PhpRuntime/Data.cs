@@ -1,7 +1,8 @@
 // Stand-in for the Phalanger runtime's PHP.Library.Data: PHP's mysql_ and mssql_ functions, with only
 // the members that src/ calls. Both run on MySqlConnector against MariaDB. SQL Server can't run here:
 // the mssql_ functions run on a MariaDB database of the same name, in sql_mode=MSSQL (which takes
-// [name] quoting), and turn into MariaDB's the few T-SQL forms that otoreporter sends.
+// [name] quoting) with NO_BACKSLASH_ESCAPES (a backslash is no escape in T-SQL's literals), and turn
+// into MariaDB's the few T-SQL forms that otoreporter sends.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -130,6 +131,12 @@ namespace PHP.Library.Data
 
 		public static object FetchArray(PhpResource result) { return DbResult.Fetch(result, true, true); }
 
+		/// <summary>mysql_real_escape_string(): a backslash before each character that would end or alter a quoted literal.</summary>
+		public static string EscapeString(string str)
+		{
+			return str.Replace("\\", "\\\\").Replace("\0", "\\0").Replace("\n", "\\n").Replace("\r", "\\r").Replace("'", "\\'").Replace("\"", "\\\"").Replace("\x1a", "\\Z");
+		}
+
 		public static string LastErrorMessage() { return lastLink != null && connectError == "" ? lastLink.Error : connectError; }
 
 		public static object GetLastInsertedId() { return lastLink != null ? lastLink.InsertId : (object)false; }
@@ -143,7 +150,7 @@ namespace PHP.Library.Data
 
 		public static object Connect(string server, string user, string password)
 		{
-			object link = DbLink.Connect(server, user, password, "MSSQL", out lastMessage);
+			object link = DbLink.Connect(server, user, password, "MSSQL,NO_BACKSLASH_ESCAPES", out lastMessage);
 			if (link is DbLink) lastLink = (DbLink)link;
 			return link;
 		}

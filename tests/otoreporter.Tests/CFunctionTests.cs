@@ -84,6 +84,8 @@ namespace Messaging.Data.Tests
 			Assert.Equal(1L, f.insert_db(ctx, "wr_c_auto_respon", Array("val", 5, "status", 1)));
 			Assert.Equal(2L, f.insert_db(ctx, "wr_c_auto_respon", Array("val", 6, "status", 1)));
 			Assert.Equal("5,6", Exec("SELECT val FROM " + MySqlDatabase + ".wr_c_auto_respon ORDER BY kode"));
+			f.insert_db(ctx, "wr_c_level", Array("kode", "O'K", "val", 1, "status", 1));
+			Assert.Equal("O'K", Exec("SELECT kode FROM " + MySqlDatabase + ".wr_c_level"));
 			Assert.Equal(false, f.insert_db(ctx, "wr_nope", Array("val", 5)));
 			Assert.Contains("wr_nope' doesn't exist: INSERT INTO wr_nope (val) VALUES('5')", Output);
 		}
@@ -92,9 +94,9 @@ namespace Messaging.Data.Tests
 		public void UpdateDbSetsAndUpdateDbNumAdds()
 		{
 			Exec("INSERT INTO " + MySqlDatabase + ".wr_c_level VALUES ('L1', 10, 0), ('L2', 10, 0)");
-			Assert.Equal(true, f.update_db(ctx, "wr_c_level", Array("val", 7, "status", 1), "kode='L1'"));
+			Assert.Equal(true, f.update_db(ctx, "wr_c_level", Array("kode", "L1'", "val", 7, "status", 1), "kode='L1'"));
 			Assert.Equal(true, f.update_db_num(ctx, "wr_c_level", Array("val", 5, "status", 1), "kode='L2'"));
-			Assert.Equal("7:1,15:1", Exec("SELECT CONCAT(val, ':', status) FROM " + MySqlDatabase + ".wr_c_level ORDER BY kode"));
+			Assert.Equal("L1':7:1,L2:15:1", Exec("SELECT CONCAT_WS(':', kode, val, status) FROM " + MySqlDatabase + ".wr_c_level ORDER BY kode"));
 			Assert.Equal(false, f.update_db(ctx, "wr_c_level", Array("nope", 1), "1"));
 			Assert.Contains("Unknown column 'nope'", Output);
 		}
@@ -138,10 +140,10 @@ namespace Messaging.Data.Tests
 		public void InsertoutboxWritesTheOutboxAndGivesTheNewKode()
 		{
 			PhpArray first = (PhpArray)Call(cFunction.insertoutbox, null, "R1", "0812", "S", "Saldo 'Rp' 5");
-			PhpArray second = (PhpArray)f.insertoutbox(ctx, null, "R2", "0813", "Y", "isi", "1", "5", "77", "88", "2");
+			PhpArray second = (PhpArray)f.insertoutbox(ctx, null, "R2", "O'Neil", "Y", "isi", "1", "5", "77", "88", "2");
 			Assert.Equal((int.Parse((string)first["col2"]) + 1).ToString(), second[0]);
 			Assert.Equal("R1 0812 S Saldo Rp 5 0 99 0 1 NULL", Exec("SELECT CONCAT_WS(' ', kode_reseller, penerima, tipe_penerima, pesan, status, prioritas, is_perintah, kode_inbox, IFNULL(kode_transaksi, 'NULL')) FROM " + SqlDatabase + ".outbox WHERE kode=" + first["col2"]));
-			Assert.Equal("R2 0813 Y isi 2 5 1 88 77", Exec("SELECT CONCAT_WS(' ', kode_reseller, penerima, tipe_penerima, pesan, status, prioritas, is_perintah, kode_inbox, kode_transaksi) FROM " + SqlDatabase + ".outbox WHERE kode=" + second["col2"]));
+			Assert.Equal("R2 O'Neil Y isi 2 5 1 88 77", Exec("SELECT CONCAT_WS(' ', kode_reseller, penerima, tipe_penerima, pesan, status, prioritas, is_perintah, kode_inbox, kode_transaksi) FROM " + SqlDatabase + ".outbox WHERE kode=" + second["col2"]));
 		}
 
 		[Fact]

@@ -8,7 +8,7 @@ namespace Messaging.Data.Tests
 	{
 		public ReportPassTests()
 		{
-			Exec("INSERT INTO " + SqlDatabase + ".level VALUES ('L1', 'Agen O\\\\''Neil', NULL), ('L2', 'Master', '1');"
+			Exec("INSERT INTO " + SqlDatabase + ".level VALUES ('L1', 'Agen O\\\\''Neil', NULL), ('L2', 'Master', '1'), ('O\\\\''K', 'Toko', NULL);"
 				+ "INSERT INTO " + SqlDatabase + ".mutasi_poin VALUES ('R1', '2026-12-01 10:11:12', 5, NULL)");
 		}
 
@@ -23,17 +23,17 @@ namespace Messaging.Data.Tests
 			using (Web web = new Web())
 			{
 				Pass(web.Url);
-				Assert.Equal(2, web.Posts.Count);
+				Assert.Equal(3, web.Posts.Count);
 				Assert.Contains("\r\n\r\nAgen O'Neil\r\n", web.Posts[0]);
 				Assert.Contains("\r\n\r\nlevel\r\n", web.Posts[0]);
-				Assert.Contains("\r\n\r\n2026-12-01 10:11:12\r\n", web.Posts[1]);
-				Assert.Contains("\r\n\r\nmutasi_poin\r\n", web.Posts[1]);
+				Assert.Contains("\r\n\r\n2026-12-01 10:11:12\r\n", web.Posts[2]);
+				Assert.Contains("\r\n\r\nmutasi_poin\r\n", web.Posts[2]);
 			}
-			Assert.Equal("1,1", Exec("SELECT wrkirim FROM " + SqlDatabase + ".level"));
+			Assert.Equal("1,1,1", Exec("SELECT wrkirim FROM " + SqlDatabase + ".level ORDER BY kode"));
 			Assert.Equal("1", Exec("SELECT wrkirim FROM " + SqlDatabase + ".mutasi_poin"));
-			Assert.Equal("L1:1", Exec("SELECT CONCAT(kode, ':', status) FROM " + MySqlDatabase + ".wr_c_level"));
+			Assert.Equal("L1:1,O\\'K:1", Exec("SELECT CONCAT(kode, ':', status) FROM " + MySqlDatabase + ".wr_c_level ORDER BY kode"));
 			Assert.Equal("R1 2026-12-01 10:11:12", Exec("SELECT CONCAT_WS(' ', kode_reseller, waktu) FROM " + MySqlDatabase + ".wr_c_mutasi_poin"));
-			Assert.EndsWith("Selesai: 2 data terkirim.\n", Output);
+			Assert.EndsWith("Selesai: 3 data terkirim.\n", Output);
 		}
 
 		[Fact]
@@ -41,7 +41,7 @@ namespace Messaging.Data.Tests
 		{
 			Pass("http://127.0.0.1:" + Web.FreePort() + "/report");
 			Assert.StartsWith("cURL Error (7): ", Output);
-			Assert.Equal("NULL,1", Exec("SELECT IFNULL(wrkirim, 'NULL') FROM " + SqlDatabase + ".level ORDER BY kode"));
+			Assert.Equal("NULL,1,NULL", Exec("SELECT IFNULL(wrkirim, 'NULL') FROM " + SqlDatabase + ".level ORDER BY kode"));
 			Assert.Equal("", Exec("SELECT kode FROM " + MySqlDatabase + ".wr_c_level"));
 		}
 	}

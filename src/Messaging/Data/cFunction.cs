@@ -222,7 +222,7 @@ namespace Messaging.Data
 						values = Operators.Append(values, ", ");
 					}
 					keys = Operators.Append(keys, key);
-					values = Operators.Append(values, Operators.Concat("'", obj, "'"));
+					values = Operators.Append(values, Operators.Concat("'", MySql.EscapeString(PHP.Core.Convert.ObjectToString(obj)), "'"));
 					i = Operators.Increment(i);
 				}
 			}
@@ -284,7 +284,7 @@ namespace Messaging.Data
 						values = Operators.Append(values, " , ");
 					}
 					i = Operators.Increment(i);
-					values = Operators.Append(values, Operators.Concat(key, "='", value, "'"));
+					values = Operators.Append(values, Operators.Concat(key, "='", MySql.EscapeString(PHP.Core.Convert.ObjectToString(value)), "'"));
 				}
 			}
 			object strSql = Operators.Concat("UPDATE ", tabel, " SET ", values, " WHERE ", where);
@@ -552,6 +552,14 @@ namespace Messaging.Data
 			if (kodeinbox != (object)Arg.Default) kodeinbox = PhpVariable.Copy(kodeinbox, CopyReason.PassedByCopy); else kodeinbox = "";
 			if (status != (object)Arg.Default) status = PhpVariable.Copy(status, CopyReason.PassedByCopy); else status = "0";
 			isi = PhpStrings.Replace((object)"\'", (object)"", isi);
+			kodereseller = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, kodereseller), CopyReason.Assigned);
+			pengirim = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, pengirim), CopyReason.Assigned);
+			tipepengirim = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, tipepengirim), CopyReason.Assigned);
+			isperintah = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, isperintah), CopyReason.Assigned);
+			prioritas = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, prioritas), CopyReason.Assigned);
+			kodetransaksi = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, kodetransaksi), CopyReason.Assigned);
+			kodeinbox = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, kodeinbox), CopyReason.Assigned);
+			status = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, status), CopyReason.Assigned);
 			object strSql = Operators.Concat("declare @p1 table (col2 varchar(30));INSERT INTO [", context.GetConstantValue("SQL_DATABASE", (string)null), "].[dbo].[outbox] ([tgl_entri],[penerima],[tipe_penerima],[pesan],[status],[tgl_status],[kode_reseller],[bebas_biaya],[prioritas],[is_perintah],[kode_modul],[kode_inbox],[kode_transaksi],[kode_terminal], [pengirim]) OUTPUT Inserted.kode into @p1 VALUES (GETDATE(), '", pengirim, "','", tipepengirim, "','", isi, "','", status, "',GETDATE(),'", kodereseller, "','1','", prioritas, "','", isperintah, "',NULL,", !PhpVariable.IsEmpty(kodeinbox) ? (object)Operators.Concat("'", kodeinbox, "'") : (object)"'1'", ",", !PhpVariable.IsEmpty(kodetransaksi) ? (object)Operators.Concat("'", kodetransaksi, "'") : (object)"NULL", ",NULL,'');select * from @p1;");
 			string str = PHP.Core.Convert.ObjectToString(strSql);
 			object result1;
