@@ -201,11 +201,9 @@ namespace Messaging.Data
         {
 			tabel = PhpVariable.Copy(tabel, CopyReason.PassedByCopy);
 			data = PhpVariable.Copy(data, CopyReason.PassedByCopy);
-			object i = (object)0;
-			string keys1 = "";
-			string values1 = "";
-			object keys = (object)keys1;
-			object values = (object)(values1);
+			object i = 0;
+			object keys = "";
+			object values = "";
 			IPhpEnumerable enumerable = data as IPhpEnumerable;
 			if (enumerable == null)
 				PhpException.InvalidForeachArgument();
@@ -232,15 +230,9 @@ namespace Messaging.Data
 				result = false;
 			if (!PHP.Core.Convert.ObjectToBoolean(result))
 			{
-				object[] objArray = new object[3]
-				{
-					MySql.LastErrorMessage(),
-					": ",
-					strSql
-				};
-				ScriptContext.Echo((string)objArray[0], context);
-				ScriptContext.Echo((string)objArray[1], context);
-				ScriptContext.Echo(objArray[2], context);
+				ScriptContext.Echo(MySql.LastErrorMessage(), context);
+				ScriptContext.Echo(": ", context);
+				ScriptContext.Echo(strSql, context);
 			}
 			if (PHP.Core.Convert.ObjectToBoolean(result))
 				return MySql.GetLastInsertedId();
@@ -381,15 +373,13 @@ namespace Messaging.Data
 			}
 			else
 			{
-				string value = "LIMIT ";
-				limit = Operators.Prepend(limit, value);
+				limit = Operators.Prepend(limit, "LIMIT ");
 			}
 			if (PhpVariable.IsEmpty(where))
 				where = "1";
 			if (!PhpComparer.CompareEq(orderby, (object)""))
 			{
-				string value = "ORDER BY ";
-				orderby = Operators.Prepend(orderby, value);
+				orderby = Operators.Prepend(orderby, "ORDER BY ");
 			}
 			object strSql = Operators.Concat("DELETE FROM ", tabel, " WHERE ", where, " ", orderby, " ", limit);
 			object result = MySql.Query(PHP.Core.Convert.ObjectToString(strSql));
@@ -430,15 +420,13 @@ namespace Messaging.Data
 			if (select != (object)Arg.Default) select = PhpVariable.Copy(select, CopyReason.PassedByCopy); else select = "*";
 			if (!PhpComparer.CompareEq(orderby, (object)""))
 			{
-				string value = "ORDER BY ";
-				orderby = Operators.Prepend(orderby, value);
+				orderby = Operators.Prepend(orderby, "ORDER BY ");
 			}
 			if (PhpVariable.IsEmpty(where))
 				where = "1";
 			if (!PhpVariable.IsEmpty(limit))
 			{
-				string value = "LIMIT ";
-				limit = Operators.Prepend(limit, value);
+				limit = Operators.Prepend(limit, "LIMIT ");
 			}
 			object strSql = Operators.Concat("SELECT ", select, " FROM ", tabel, " WHERE ", where, " ", orderby, " ", limit);
 			object result = MySql.Query(PHP.Core.Convert.ObjectToString(strSql));
@@ -475,8 +463,7 @@ namespace Messaging.Data
 			if (select != (object)Arg.Default) select = PhpVariable.Copy(select, CopyReason.PassedByCopy); else select = "*";
 			if (!PhpComparer.CompareEq(orderby, (object)""))
 			{
-				string value = "ORDER BY ";
-				orderby = Operators.Prepend(orderby, value);
+				orderby = Operators.Prepend(orderby, "ORDER BY ");
 			}
 			if (PhpVariable.IsEmpty(where))
 				where = "1";
@@ -486,29 +473,16 @@ namespace Messaging.Data
 				result = false;
 			if (!PHP.Core.Convert.ObjectToBoolean(result))
 			{
-				object[] objArray = new object[10]
-				{
-					"SELECT ",
-					select,
-					" FROM ",
-					tabel,
-					" WHERE ",
-					where,
-					" ",
-					orderby,
-					" LIMIT 1 --> ",
-					MySql.LastErrorMessage()
-				};
-				ScriptContext.Echo((string)objArray[0], context);
-				ScriptContext.Echo(objArray[1], context);
-				ScriptContext.Echo((string)objArray[2], context);
-				ScriptContext.Echo(objArray[3], context);
-				ScriptContext.Echo((string)objArray[4], context);
-				ScriptContext.Echo(objArray[5], context);
-				ScriptContext.Echo((string)objArray[6], context);
-				ScriptContext.Echo(objArray[7], context);
-				ScriptContext.Echo((string)objArray[8], context);
-				ScriptContext.Echo((string)objArray[9], context);
+				ScriptContext.Echo("SELECT ", context);
+				ScriptContext.Echo(select, context);
+				ScriptContext.Echo(" FROM ", context);
+				ScriptContext.Echo(tabel, context);
+				ScriptContext.Echo(" WHERE ", context);
+				ScriptContext.Echo(where, context);
+				ScriptContext.Echo(" ", context);
+				ScriptContext.Echo(orderby, context);
+				ScriptContext.Echo(" LIMIT 1 --> ", context);
+				ScriptContext.Echo(MySql.LastErrorMessage(), context);
 			}
 			object row;
 			{PhpResource tmp = result as PhpResource; if (tmp != null || result == null) row = MySql.FetchArray(tmp); else { PhpException.InvalidImplicitCast(result, "resource", "mysql_fetch_array"); row = null; }}
