@@ -160,7 +160,7 @@ namespace Messaging.Data
 			error = PHP.Core.PhpVariable.Copy(error, PHP.Core.CopyReason.PassedByCopy);
 			table = PHP.Core.PhpVariable.Copy(table, PHP.Core.CopyReason.PassedByCopy);
 			conn = PHP.Core.PhpVariable.Copy(conn, PHP.Core.CopyReason.PassedByCopy);
-			if (PHP.Library.PhpStrings.Stripos(PHP.Core.Convert.ObjectToString(error), (object)("incorrect key file")) != -1 || PHP.Library.PhpStrings.Stripos(PHP.Core.Convert.ObjectToString(error), (object)("repair failed")) != -1)
+			if (PHP.Library.PhpStrings.Stripos(PHP.Core.Convert.ObjectToString(error), "incorrect key file") != -1 || PHP.Library.PhpStrings.Stripos(PHP.Core.Convert.ObjectToString(error), "repair failed") != -1)
 			{
 				PHP.Library.Data.MySql.Query("drop table `" + PHP.Core.Convert.ObjectToString(table).Replace("`", "``") + "`");
 				if (PHP.Core.PhpComparer.CompareEq(table, ("wr_fail")))
@@ -274,7 +274,7 @@ namespace Messaging.Data
 		/// </summary>
 		static void CreateTable(PHP.Core.ScriptContext _ctx, string sql)
 		{
-			if (!PHP.Core.Convert.ObjectToBoolean(PHP.Library.Data.MySql.Query(sql) ?? (object)(false)))
+			if (!PHP.Core.Convert.ObjectToBoolean(PHP.Library.Data.MySql.Query(sql) ?? false))
 			{
 				PHP.Core.ScriptContext.Echo(PHP.Library.Data.MySql.LastErrorMessage(), _ctx);
 			}

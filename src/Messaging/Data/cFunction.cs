@@ -152,7 +152,7 @@ namespace Messaging.Data
 				{
 					object value = enumerator.Value;
 					object key = enumerator.Key;
-					Operators.SetItem(!PhpVariables.IsArray(value) ? PhpStrings.StripSlashes(PHP.Core.Convert.ObjectToString(value)) : (object)PhpVariable.Copy(((cFunction/*!*/)this).stripslashes_r(context, value), CopyReason.Assigned), key, ref array);
+					Operators.SetItem(!PhpVariables.IsArray(value) ? PhpStrings.StripSlashes(PHP.Core.Convert.ObjectToString(value)) : PhpVariable.Copy(stripslashes_r(context, value), CopyReason.Assigned), key, ref array);
 				}
 			}
 			return array;
@@ -178,9 +178,9 @@ namespace Messaging.Data
 			conn = PhpVariable.Copy(conn, CopyReason.PassedByCopy);
 			table = PhpVariable.Copy(table, CopyReason.PassedByCopy);
 			where = PhpVariable.Copy(where, CopyReason.PassedByCopy);
-			string sqlstring = PHP.Core.Convert.ObjectToString(Operators.Concat("UPDATE [", context.GetConstantValue("SQL_DATABASE", (string)null), "].[dbo].[", table, "] SET [wrkirim]='1' WHERE ", where));
+			string sqlstring = PHP.Core.Convert.ObjectToString(Operators.Concat("UPDATE [", context.GetConstantValue("SQL_DATABASE", null), "].[dbo].[", table, "] SET [wrkirim]='1' WHERE ", where));
 			{PhpResource tmp = conn as PhpResource; if (tmp != null || conn == null) MsSql.Query(sqlstring, tmp); else PhpException.InvalidImplicitCast(conn, "resource", "mssql_query");}
-			return (object)null;
+			return null;
         }
         #endregion
 
@@ -236,7 +236,7 @@ namespace Messaging.Data
 			}
 			if (PHP.Core.Convert.ObjectToBoolean(result))
 				return MySql.GetLastInsertedId();
-			return (object)false;
+			return false;
         }
         #endregion
 
@@ -259,7 +259,7 @@ namespace Messaging.Data
 			tabel = PhpVariable.Copy(tabel, CopyReason.PassedByCopy);
 			data = PhpVariable.Copy(data, CopyReason.PassedByCopy);
 			where = PhpVariable.Copy(where, CopyReason.PassedByCopy);
-			object i = (object)0;
+			object i = 0;
 			object values = "";
 			IPhpEnumerable enumerable = data as IPhpEnumerable;
 			if (enumerable == null)
@@ -288,8 +288,8 @@ namespace Messaging.Data
 				ScriptContext.Echo(MySql.LastErrorMessage(), context);
 			}
 			if (PHP.Core.Convert.ObjectToBoolean(result))
-				return (object)true;
-			return (object)false;
+				return true;
+			return false;
         }
         #endregion
 
@@ -312,7 +312,7 @@ namespace Messaging.Data
 			tabel = PhpVariable.Copy(tabel, CopyReason.PassedByCopy);
 			data = PhpVariable.Copy(data, CopyReason.PassedByCopy);
 			where = PhpVariable.Copy(where, CopyReason.PassedByCopy);
-			object i = (object)0;
+			object i = 0;
 			object values = "";
 			IPhpEnumerable enumerable = data as IPhpEnumerable;
 			if (enumerable == null)
@@ -341,8 +341,8 @@ namespace Messaging.Data
 				ScriptContext.Echo(MySql.LastErrorMessage(), context);
 			}
 			if (PHP.Core.Convert.ObjectToBoolean(result))
-				return (object)true;
-			return (object)false;
+				return true;
+			return false;
         }
         #endregion
 
@@ -377,7 +377,7 @@ namespace Messaging.Data
 			}
 			if (PhpVariable.IsEmpty(where))
 				where = "1";
-			if (!PhpComparer.CompareEq(orderby, (object)""))
+			if (!PhpComparer.CompareEq(orderby, ""))
 			{
 				orderby = Operators.Prepend(orderby, "ORDER BY ");
 			}
@@ -390,8 +390,8 @@ namespace Messaging.Data
 				ScriptContext.Echo(MySql.LastErrorMessage(), context);
 			}
 			if (PHP.Core.Convert.ObjectToBoolean(result))
-				return (object)true;
-			return (object)false;
+				return true;
+			return false;
         }
         #endregion
 
@@ -418,7 +418,7 @@ namespace Messaging.Data
 			if (orderby != (object)Arg.Default) orderby = PhpVariable.Copy(orderby, CopyReason.PassedByCopy); else orderby = "";
 			if (limit != (object)Arg.Default) limit = PhpVariable.Copy(limit, CopyReason.PassedByCopy); else limit = "";
 			if (select != (object)Arg.Default) select = PhpVariable.Copy(select, CopyReason.PassedByCopy); else select = "*";
-			if (!PhpComparer.CompareEq(orderby, (object)""))
+			if (!PhpComparer.CompareEq(orderby, ""))
 			{
 				orderby = Operators.Prepend(orderby, "ORDER BY ");
 			}
@@ -461,7 +461,7 @@ namespace Messaging.Data
 			where = PhpVariable.Copy(where, CopyReason.PassedByCopy);
 			if (orderby != (object)Arg.Default) orderby = PhpVariable.Copy(orderby, CopyReason.PassedByCopy); else orderby = "";
 			if (select != (object)Arg.Default) select = PhpVariable.Copy(select, CopyReason.PassedByCopy); else select = "*";
-			if (!PhpComparer.CompareEq(orderby, (object)""))
+			if (!PhpComparer.CompareEq(orderby, ""))
 			{
 				orderby = Operators.Prepend(orderby, "ORDER BY ");
 			}
@@ -525,25 +525,25 @@ namespace Messaging.Data
 			if (kodetransaksi != (object)Arg.Default) kodetransaksi = PhpVariable.Copy(kodetransaksi, CopyReason.PassedByCopy); else kodetransaksi = "";
 			if (kodeinbox != (object)Arg.Default) kodeinbox = PhpVariable.Copy(kodeinbox, CopyReason.PassedByCopy); else kodeinbox = "";
 			if (status != (object)Arg.Default) status = PhpVariable.Copy(status, CopyReason.PassedByCopy); else status = "0";
-			isi = PhpStrings.Replace((object)"\'", (object)"", isi);
-			kodereseller = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, kodereseller), CopyReason.Assigned);
-			pengirim = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, pengirim), CopyReason.Assigned);
-			tipepengirim = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, tipepengirim), CopyReason.Assigned);
-			isperintah = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, isperintah), CopyReason.Assigned);
-			prioritas = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, prioritas), CopyReason.Assigned);
-			kodetransaksi = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, kodetransaksi), CopyReason.Assigned);
-			kodeinbox = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, kodeinbox), CopyReason.Assigned);
-			status = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, status), CopyReason.Assigned);
-			object strSql = Operators.Concat("declare @p1 table (col2 varchar(30));INSERT INTO [", context.GetConstantValue("SQL_DATABASE", (string)null), "].[dbo].[outbox] ([tgl_entri],[penerima],[tipe_penerima],[pesan],[status],[tgl_status],[kode_reseller],[bebas_biaya],[prioritas],[is_perintah],[kode_modul],[kode_inbox],[kode_transaksi],[kode_terminal], [pengirim]) OUTPUT Inserted.kode into @p1 VALUES (GETDATE(), '", pengirim, "','", tipepengirim, "','", isi, "','", status, "',GETDATE(),'", kodereseller, "','1','", prioritas, "','", isperintah, "',NULL,", !PhpVariable.IsEmpty(kodeinbox) ? (object)Operators.Concat("'", kodeinbox, "'") : (object)"'1'", ",", !PhpVariable.IsEmpty(kodetransaksi) ? (object)Operators.Concat("'", kodetransaksi, "'") : (object)"NULL", ",NULL,'');select * from @p1;");
+			isi = PhpStrings.Replace("'", "", isi);
+			kodereseller = PhpVariable.Copy(mssql_escape(context, kodereseller), CopyReason.Assigned);
+			pengirim = PhpVariable.Copy(mssql_escape(context, pengirim), CopyReason.Assigned);
+			tipepengirim = PhpVariable.Copy(mssql_escape(context, tipepengirim), CopyReason.Assigned);
+			isperintah = PhpVariable.Copy(mssql_escape(context, isperintah), CopyReason.Assigned);
+			prioritas = PhpVariable.Copy(mssql_escape(context, prioritas), CopyReason.Assigned);
+			kodetransaksi = PhpVariable.Copy(mssql_escape(context, kodetransaksi), CopyReason.Assigned);
+			kodeinbox = PhpVariable.Copy(mssql_escape(context, kodeinbox), CopyReason.Assigned);
+			status = PhpVariable.Copy(mssql_escape(context, status), CopyReason.Assigned);
+			object strSql = Operators.Concat("declare @p1 table (col2 varchar(30));INSERT INTO [", context.GetConstantValue("SQL_DATABASE", null), "].[dbo].[outbox] ([tgl_entri],[penerima],[tipe_penerima],[pesan],[status],[tgl_status],[kode_reseller],[bebas_biaya],[prioritas],[is_perintah],[kode_modul],[kode_inbox],[kode_transaksi],[kode_terminal], [pengirim]) OUTPUT Inserted.kode into @p1 VALUES (GETDATE(), '", pengirim, "','", tipepengirim, "','", isi, "','", status, "',GETDATE(),'", kodereseller, "','1','", prioritas, "','", isperintah, "',NULL,", !PhpVariable.IsEmpty(kodeinbox) ? Operators.Concat("'", kodeinbox, "'") : "'1'", ",", !PhpVariable.IsEmpty(kodetransaksi) ? Operators.Concat("'", kodetransaksi, "'") : "NULL", ",NULL,'');select * from @p1;");
 			string str = PHP.Core.Convert.ObjectToString(strSql);
 			object result1;
 			{PhpResource tmp = conn as PhpResource; if (tmp != null || conn == null) result1 = MsSql.Query(str, tmp); else { PhpException.InvalidImplicitCast(conn, "resource", "mssql_query"); result1 = null; }}
 			if (result1 == null)
-				result1 = (object)false;
+				result1 = false;
 			object result2;
 			{PhpResource tmp = result1 as PhpResource; if (tmp != null || result1 == null) result2 = MsSql.FetchArray(tmp); else { PhpException.InvalidImplicitCast(result1, "resource", "mssql_fetch_array"); result2 = null; }}
 			if (result2 == null)
-				result2 = (object)false;
+				result2 = false;
 			return result2;
         }
         #endregion
@@ -565,7 +565,7 @@ namespace Messaging.Data
 			str = PhpVariable.Copy(str, CopyReason.PassedByCopy);
 			if (PhpIni.GetMagicQuotesGPC())
 				str = PhpStrings.StripSlashes(PHP.Core.Convert.ObjectToString(str));
-			return PhpStrings.Replace((object)"'", (object)"''", str);
+			return PhpStrings.Replace("'", "''", str);
         }
         #endregion
 
@@ -585,10 +585,10 @@ namespace Messaging.Data
         {
 			data = PhpVariable.Copy(data, CopyReason.PassedByCopy);
 			data = PhpStrings.Trim(PhpStrings.HtmlSpecialCharsEncode(PHP.Core.Convert.ObjectToString(data), QuoteStyle.BothQuotes));
-			data = PhpVariable.Copy(((cFunction)/*!s!*/this).mssql_escape(context, data), CopyReason.Assigned);
-			data = PhpStrings.Replace((object)"&lt;3", (object)"&#9829;", data);
-			data = PhpStrings.Replace((object)":)", (object)"&#9786;", data);
-			data = PhpStrings.Replace((object)":-)", (object)"&#9786;", data);
+			data = PhpVariable.Copy(mssql_escape(context, data), CopyReason.Assigned);
+			data = PhpStrings.Replace("&lt;3", "&#9829;", data);
+			data = PhpStrings.Replace(":)", "&#9786;", data);
+			data = PhpStrings.Replace(":-)", "&#9786;", data);
 			return data;
         }
         #endregion
