@@ -285,7 +285,7 @@ namespace Messaging.Data
 		/// </summary>
 		static void ResetSentFlag(PHP.Core.ScriptContext _ctx, string rest, object conn)
 		{
-			string query = PHP.Core.Convert.ObjectToString(PHP.Core.Operators.Concat(new object[] { "UPDATE [", _ctx.GetConstantValue("SQL_DATABASE", null), rest }));
+			string query = PHP.Core.Convert.ObjectToString(PHP.Core.Operators.Concat("UPDATE [", _ctx.GetConstantValue("SQL_DATABASE", null), rest));
 			PhpResource link = conn as PhpResource;
 			if (conn != null && link == null)
 			{
