@@ -131,11 +131,8 @@ namespace PHP.Library.Data
 
 		public static object FetchArray(PhpResource result) { return DbResult.Fetch(result, true, true); }
 
-		/// <summary>mysql_real_escape_string(): a backslash before each character that would end or alter a quoted literal.</summary>
-		public static string EscapeString(string str)
-		{
-			return str.Replace("\\", "\\\\").Replace("\0", "\\0").Replace("\n", "\\n").Replace("\r", "\\r").Replace("'", "\\'").Replace("\"", "\\\"").Replace("\x1a", "\\Z");
-		}
+		/// <summary>mysql_real_escape_string(): MySqlConnector's escaping of the quotes and backslashes in a literal.</summary>
+		public static string EscapeString(string str) { return MySqlHelper.EscapeString(str); }
 
 		public static string LastErrorMessage() { return lastLink != null && connectError == "" ? lastLink.Error : connectError; }
 
